@@ -1360,7 +1360,9 @@ namespace VCUtility
             IntPtr dc = g.GetHdc();
 
             // LOGPIXELSX is the horizontal pixels-per-inch index of GetDeviceCaps.
-            return GetDeviceCaps(dc, LOGPIXELSX);
+            int dpi = GetDeviceCaps(dc, LOGPIXELSX);
+            g.ReleaseHdc(dc);
+            return dpi;
             
         }
 

@@ -1,0 +1,40 @@
+using System.IO;
+using VCUtility;
+using Xunit;
+
+namespace VCUtility.Tests
+{
+    public class XsdValidationTests
+    {
+        private const string Schema = @"<xs:schema xmlns:xs=""http://www.w3.org/2001/XMLSchema"">
+  <xs:element name=""report""><xs:complexType><xs:attribute name=""ID"" type=""xs:int"" use=""required"" /></xs:complexType></xs:element>
+</xs:schema>";
+
+        private static string Write(string name, string text)
+        {
+            string path = Path.Combine(Path.GetTempPath(), "vcutility-xsd-" + name);
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        [Fact]
+        public void FileThatMeetsTheSchemaIsValid()
+        {
+            Assert.True(new XsdValidation(Write("good.xml", @"<report ID=""1"" />"), Write("schema.xsd", Schema)).Result);
+        }
+
+        [Fact]
+        public void FileThatBreaksTheSchemaIsNotValid()
+        {
+            Assert.False(new XsdValidation(Write("bad.xml", @"<report ID=""one"" />"), Write("schema.xsd", Schema)).Result);
+        }
+
+        [Fact]
+        public void MissingFileOrEmptyPathIsNotValid()
+        {
+            string xsd = Write("schema.xsd", Schema);
+            Assert.False(new XsdValidation(Path.Combine(Path.GetTempPath(), "vcutility-xsd-none.xml"), xsd).Result);
+            Assert.False(new XsdValidation("", xsd).Result);
+        }
+    }
+}
