@@ -13,13 +13,13 @@ namespace VCUtility.Tests
 
         private static string InApp(string checks, string sections)
         {
-            return InApp(ScanReports.Write(checks, sections));
+            return InApp(ScanReports.Write(checks, sections), true);
         }
 
-        private static string InApp(string scan)
+        private static string InApp(string scan, bool usingVCTemp)
         {
             string html = Guid.NewGuid().ToString("N") + ".html";
-            Assert.True(new HTMLReport(scan, html).GenerateHtml(true));
+            Assert.True(new HTMLReport(scan, html).GenerateHtml(usingVCTemp));
             return File.ReadAllText(VCPathManager.HtmlReportFolderPath + html);
         }
 
@@ -28,7 +28,7 @@ namespace VCUtility.Tests
         /// </summary>
         private static void InAppOutsideVoa()
         {
-            AppDomain.CurrentDomain.SetData("page", InApp((string)AppDomain.CurrentDomain.GetData("scan")));
+            AppDomain.CurrentDomain.SetData("page", InApp((string)AppDomain.CurrentDomain.GetData("scan"), true));
         }
 
         /// <summary>
@@ -53,6 +53,18 @@ namespace VCUtility.Tests
             Assert.Contains("LaunchApp('healthClick", page);
             Assert.Contains("onload=\"refresh();\"", page);
             Assert.Equal(3, Regex.Matches(page, "chart_on").Count);
+            // Sizes scaled by the screen's DPI (96: no scaling).
+            Assert.Contains("font-size: 9pt", page);
+        }
+
+        [Fact]
+        public void ResourceTemplateReportHasFixedFontSizes()
+        {
+            string page = InApp(ScanReports.Write(AllColumns, ScanReports.Performance), false);
+            Assert.DoesNotMatch(@"\$\w+\$", page);
+            Assert.Contains("About Device Manager.", page);
+            Assert.Contains("font-size: 7pt", page);
+            Assert.DoesNotContain("font-size: 9pt", page);
         }
 
         [Fact]
