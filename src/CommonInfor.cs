@@ -40,10 +40,13 @@ namespace KeyUtilities
         {
             try
             {
-                ManagementObjectSearcher seacher = new ManagementObjectSearcher(new ManagementScope(), new ObjectQuery("SELECT * FROM Win32_SystemEnclosure"));
-                foreach (ManagementObject mo in seacher.Get())
+                using (ManagementObjectSearcher seacher = new ManagementObjectSearcher(new ManagementScope(), new ObjectQuery("SELECT * FROM Win32_SystemEnclosure")))
+                using (ManagementObjectCollection moc = seacher.Get())
                 {
-                    serviceTag = mo.Properties["SerialNumber"].Value.ToString();
+                    foreach (ManagementObject mo in moc)
+                    {
+                        serviceTag = mo.Properties["SerialNumber"].Value.ToString();
+                    }
                 }
             }
             catch (Exception)

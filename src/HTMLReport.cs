@@ -1362,6 +1362,8 @@ namespace VCUtility
             // LOGPIXELSX is the horizontal pixels-per-inch index of GetDeviceCaps.
             int dpi = GetDeviceCaps(dc, LOGPIXELSX);
             g.ReleaseHdc(dc);
+            g.Dispose();
+            p.Dispose();
             return dpi;
             
         }
@@ -1380,9 +1382,11 @@ namespace VCUtility
         //**
         //* @brief  Add all html script at the begining of text.
         //*
+        //* @return false The template could not be read
+        //*
         //* @date   2010/12/29  New.
         //*/
-        private void LoadReportTemp(bool bUsingVCTemp)
+        private bool LoadReportTemp(bool bUsingVCTemp)
         {
             string strJS = string.Empty;
             
@@ -1391,8 +1395,7 @@ namespace VCUtility
                 if (bUsingVCTemp)
                 {
                     // Template paths are relative to the working directory; if reading fails, the
-                    // empty catch leaves htmlText without a template and no placeholders get
-                    // replaced.
+                    // catch returns false and htmlText has no template.
                     using (StreamReader sr = new StreamReader(REPORT_TEMP_PATH))
                     {
                         htmlText.Append(sr.ReadToEnd());
@@ -1410,9 +1413,11 @@ namespace VCUtility
                
             }
             catch
-            { }
+            {
+                return false;
+            }
 
-            
+            return true;
         }
 		
         //**
@@ -1676,8 +1681,8 @@ namespace VCUtility
         public bool GenerateHtml(bool bUsingVCTemp)
         {
             bool retBool = false;
-            // Returns false only when the source XML failed to load; every later path returns
-            // true.
+            // Returns false when the source XML failed to load, the template can't be read, space
+            // is short or the images or the HTML can't be written.
             if (!bSourceFileLoaded)
             {
                 return retBool;
@@ -1689,7 +1694,10 @@ namespace VCUtility
 
             // The template has to be appended before ReplaceTemplate runs, since every placeholder
             // is replaced inside htmlText.
-            LoadReportTemp(bUsingVCTemp);
+            if (!LoadReportTemp(bUsingVCTemp))
+            {
+                return retBool;
+            }
             ReplaceTemplate(bUsingVCTemp);
             // The needed size starts as the HTML character count; CheckRemainingSpace adds the
             // image sizes on top through the ref argument.
@@ -1701,15 +1709,13 @@ namespace VCUtility
                 diskCapacity = Convert.ToInt32((requirementSize) / 1024) + 3;
                 DiskCapacity2 = string.Format(commonFunc.ReadResourceValue("PELVOVANResource", "InSufficientSpace"), diskCapacity.ToString() + "KB");
                 MessageBox.Show(DiskCapacity2);
-                // Returns true even when space is short; the caller gets the same value here as
-                // after a successful write.
-                return true;
+                return retBool;
             }
             try
             {
                 CopyImageFiles();
-                // The images are copied before the HTML is written; a failure in either step is
-                // swallowed by the empty catch below.
+                // The images are copied before the HTML is written; a failure in either step
+                // leaves retBool false.
                 StreamWriter sw = new StreamWriter(generationHTMLPath);
 
                 using (sw)
@@ -1721,12 +1727,13 @@ namespace VCUtility
                 // The source XML is cleared only after a successful write; the object is not meant
                 // to generate twice.
                 reportXML.Clear();
+                retBool = true;
             }
             catch
             {
 
             }
-            return true;
+            return retBool;
             
         }
 

@@ -109,7 +109,7 @@ namespace VCUtility
         static private extern bool GetPhysicallyInstalledSystemMemory(ref ulong hModule);
 
         // GetVersionEx API function:
-        [DllImport("kernel32.dll", EntryPoint = "GetVersionEx")]
+        [DllImport("kernel32.dll", EntryPoint = "GetVersionEx", CharSet = CharSet.Auto)]
         [return: MarshalAs(UnmanagedType.Bool)]
   	    static private extern bool GetVersionEx(ref OSVersionInfo osvi);
 
@@ -193,16 +193,24 @@ namespace VCUtility
         }
 
         /// <summary>
-        /// Each call replaces the shared scope, query, searcher and collection. Callers must finish
-        /// enumerating moc before the next call. A default ManagementScope targets the default WMI
-        /// namespace. Success means only that no exception was thrown, and enumeration can still
-        /// throw later.
+        /// Each call disposes the last searcher and collection and replaces the shared scope, query,
+        /// searcher and collection. Callers must finish enumerating moc before the next call. A
+        /// default ManagementScope targets the default WMI namespace. Success means only that no
+        /// exception was thrown, and enumeration can still throw later.
         /// </summary>
         private bool OpenTable(string strQuery)
         {
             bool isSuccess = false;
             try
             {
+                if (moc != null)
+                {
+                    moc.Dispose();
+                }
+                if (seacher != null)
+                {
+                    seacher.Dispose();
+                }
                 scope = new ManagementScope();
 
                 query = new ObjectQuery(strQuery);
@@ -415,17 +423,19 @@ namespace VCUtility
             try
             {
                 // This API reports kilobytes and overwrites the WMI byte total. The call throws,
-                // for example with EntryPointNotFoundException, where kernel32 lacks the export.
-                // In that case the rounded WMI figure below is used.
-                GetPhysicallyInstalledSystemMemory(ref nTotalMemorySize);
-                strPhysicallyInstalled = convertKByteToString(nTotalMemorySize);
+                // for example with EntryPointNotFoundException, where kernel32 lacks the export,
+                // or returns false. In either case the rounded WMI figure below is used.
+                if (GetPhysicallyInstalledSystemMemory(ref nTotalMemorySize))
+                {
+                    strPhysicallyInstalled = convertKByteToString(nTotalMemorySize);
+                }
             }
             catch (Exception)
             {
 
             }
             // convertKByteToString never returns an empty string, so this fallback only happens
-            // when the native call threw.
+            // when the native call threw or failed.
             if(string.IsNullOrEmpty(strPhysicallyInstalled))
             {
                 strPhysicallyInstalled = strRetStr;
@@ -591,7 +601,13 @@ namespace VCUtility
                     foreach (ManagementObject mo in moc)
                     {
                         //Get System Type
-                        strSystemType = mo.Properties[SIWMI_OS_ARCHITECTURE].Value.ToString();
+                        try
+                        {
+                            strSystemType = mo.Properties[SIWMI_OS_ARCHITECTURE].Value.ToString();
+                        }
+                        catch (Exception)
+                        {
+                        }
 
                         // Get OS Caption string
                         try

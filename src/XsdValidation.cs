@@ -53,9 +53,9 @@ namespace VCUtility
                     m_success = true;
 
                     XmlSchemaSet schemaS = new XmlSchemaSet();
-                    // An empty target namespace takes the namespace declared in the schema file
+                    // A null target namespace takes the namespace declared in the schema file
                     // itself.
-                    schemaS.Add("", xsdFile);
+                    schemaS.Add(null, xsdFile);
 
                     XmlReaderSettings settings = new XmlReaderSettings();
                     settings.ValidationType = ValidationType.Schema;

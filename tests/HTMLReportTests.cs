@@ -80,6 +80,10 @@ namespace VCUtility.Tests
             Assert.DoesNotContain("LaunchApp('healthClick", page);
             Assert.DoesNotContain("refresh();\"", page);
             Assert.DoesNotContain("esupportdiv", page);
+
+            // A folder that can't be made, as its parent is a file: nothing is written.
+            string file = Path.GetTempFileName();
+            Assert.False(new HTMLReport(file + @"\export\report.html", ScanReports.Write(AllColumns, ScanReports.Performance), "report.html").GenerateHtml(true));
         }
 
         [Fact]

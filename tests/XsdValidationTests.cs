@@ -21,6 +21,9 @@ namespace VCUtility.Tests
         public void FileThatMeetsTheSchemaIsValid()
         {
             Assert.True(new XsdValidation(Write("good.xml", @"<report ID=""1"" />"), Write("schema.xsd", Schema)).Result);
+            // A schema with a target namespace, and a file in that namespace.
+            string namespaced = Schema.Replace("<xs:schema ", @"<xs:schema targetNamespace=""urn:report"" ");
+            Assert.True(new XsdValidation(Write("ns.xml", @"<report xmlns=""urn:report"" ID=""1"" />"), Write("ns.xsd", namespaced)).Result);
         }
 
         [Fact]

@@ -26,7 +26,7 @@ namespace System.Management
         }
     }
 
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         private const string DMI = "/sys/class/dmi/id/";
         private readonly ObjectQuery query;
@@ -53,6 +53,10 @@ namespace System.Management
                 }
             }
             return new ManagementObjectCollection(rows);
+        }
+
+        public void Dispose()
+        {
         }
 
         private static IEnumerable<ManagementObject> Rows(string wmiClass)
@@ -219,7 +223,7 @@ namespace System.Management
         }
     }
 
-    public class ManagementObjectCollection : IEnumerable
+    public class ManagementObjectCollection : IEnumerable, IDisposable
     {
         private readonly List<ManagementObject> objects;
 
@@ -231,6 +235,11 @@ namespace System.Management
         public IEnumerator GetEnumerator()
         {
             return objects.GetEnumerator();
+        }
+
+        public void Dispose()
+        {
+            objects.Clear();
         }
     }
 
