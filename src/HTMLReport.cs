@@ -4,8 +4,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Runtime.InteropServices;
-using System.Security.AccessControl;
-using System.Security.Principal;
 using System.Collections.Generic;
 using System.Xml;
 
@@ -419,8 +417,7 @@ namespace VCUtility
 
         private void CheckPerformance()
         {
-            KeyUtilities.XMLWrapper temp = new KeyUtilities.XMLWrapper();
-            temp = reportXML.GetNthChildWithTag("Performance", 0);
+            KeyUtilities.XMLWrapper temp = reportXML.GetNthChildWithTag("Performance", 0);
             string onAttribute = string.Empty;
             // No Performance element, or one with no children, gives "2"; a first child tagged
             // TurnOn gives "0"; any other first child keeps the default "1".
@@ -450,7 +447,6 @@ namespace VCUtility
             int iResult = 0;
             int icount = 0;
             int jcount = 0;
-            int iticket = 0;
             string result = string.Empty;
             string clicked = string.Empty;/*add for g1r-0051*/
             
@@ -463,8 +459,6 @@ namespace VCUtility
                 {
                     for (icount = 0; icount < task.Length; icount++)
                     {
-                        // This call's return value is not used.
-                        itemName.GetAttrValue("Task");
                         if (itemName.GetAttrValue("Task").Equals(task[icount]))
                         {
                             result = itemName.GetAttrValue("Result");
@@ -579,8 +573,6 @@ namespace VCUtility
             string newElement = string.Empty;
             string colorBall = string.Empty;
 
-            KeyUtilities.XMLWrapper temp = new KeyUtilities.XMLWrapper();
-            KeyUtilities.XMLWrapper eve = new KeyUtilities.XMLWrapper();
             // The help link passes the topic as Help*topic to the page's LaunchApp function.
             string command2 = "javascript:LaunchApp('Help*"+helpTopic+"')";
 
@@ -840,8 +832,6 @@ namespace VCUtility
             int iusage = 0;
             int icount = 0;
             int childsNum = 0;
-            // The DPI is read here but not used in this method.
-            int ssNum = GetDPI();
 
             string hardDiskNamePath = string.Empty;
             string hardDiskMessage = string.Empty;
@@ -1138,7 +1128,6 @@ namespace VCUtility
                         {
                             Average = temp2.GetAttrValue("Result1");
                             thismonth = temp2.GetAttrValue("Result2");
-                            temp2.GetAttrValue("Result3");
                             task2 = temp2.GetAttrValue("Task");
                             command = temp2.GetAttrValue("HelpTopic");
                             if( string.IsNullOrEmpty(command) )
@@ -1346,7 +1335,7 @@ namespace VCUtility
         //**
         //* @brief  For Get DPI number
         //*
-        //* @return ssNum
+        //* @return dpi
         //*
         //* @date   2012/06/26 New for screen dpi setting.
         //*/
@@ -1388,8 +1377,6 @@ namespace VCUtility
         //*/
         private bool LoadReportTemp(bool bUsingVCTemp)
         {
-            string strJS = string.Empty;
-            
             try
             {
                 if (bUsingVCTemp)
@@ -1428,7 +1415,6 @@ namespace VCUtility
         private void ReplaceTemplate(bool bUsingVCTemp)
         {
             string esupport2 = string.Empty;
-            string jsscript = string.Empty;
             string reportfilename = string.Empty;
             string legendNoattention = string.Empty;
 
@@ -1643,8 +1629,6 @@ namespace VCUtility
             // The drive root is taken from the text before the first colon, so generationHTMLPath
             // must be an absolute path with a drive letter.
             string driveStr = generationHTMLPath.Split(':')[0] + ":\\";
-            KeyUtilities.XMLWrapper xmlRead = new KeyUtilities.XMLWrapper();
-
             DirectoryInfo d = new DirectoryInfo(IMAGES_PATH);
             FileInfo[] files = d.GetFiles();
 
@@ -1770,7 +1754,7 @@ namespace VCUtility
                 {
                     // Reads IDs from a separate XmlDocument load of the same file, so deleting
                     // from xmlOCC does not disturb this loop's count or indexes.
-                    strID = rootNode.ChildNodes.Item(i).Attributes["ID"].Value.ToString();
+                    strID = rootNode.ChildNodes.Item(i).Attributes["ID"].Value;
                     if (!string.IsNullOrEmpty(strID))
                     {
                         // The cut-off compares the ID before the shift, so an entry at 24 moves to

@@ -9,7 +9,7 @@ namespace VCUtility
     public static class VCLogFile
     {
         /// <summary>
-        /// Append one time-stamped line to Log\<category>.log.
+        /// Append one time-stamped line to Log\&lt;category&gt;.log.
         /// </summary>
         public static void OutPutLogToFile(string category, string text)
         {

@@ -154,7 +154,7 @@ namespace VCUtility
         {
             VCCommonFunc cf = new VCCommonFunc();
             // The path is BaseDirectory\langregion\<RegionFolder>\startup_content.xml.
-            String xmlPath = AppDomain.CurrentDomain.BaseDirectory.ToString() + "langregion\\" + cf.RegionFolder + "\\startup_content.xml";
+            String xmlPath = AppDomain.CurrentDomain.BaseDirectory + "langregion\\" + cf.RegionFolder + "\\startup_content.xml";
             XMLWrapper xmlWrapper = new XMLWrapper();
             XMLWrapper dataXmlWrapper = new XMLWrapper();
             XMLWrapper sChild = new XMLWrapper();
@@ -248,7 +248,7 @@ namespace VCUtility
 
             // The loop has an empty body. It divides by 1024 and moves to the next unit while the
             // value is at least 1024. For example, 1536 KB becomes 1.5 with unit index 1.
-            for (i = 0; fSize >= 1024 && i < 5; fSize = Convert.ToDouble(fSize) / 1024, i++);
+            for (i = 0; fSize >= 1024 && i < 5; fSize = fSize / 1024, i++);
 
             // Whole values print without decimals ("2 MBytes"). Fractional values print two
             // decimals ("1.50 MBytes").
@@ -316,10 +316,9 @@ namespace VCUtility
                     strEditedOSCaption = strOSCaption + " " + strOSSPVer;                    
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // On failure the result stays empty, and the caller turns it into "n/a".
-                string strErr = ex.Message;                
             }
 
             return strEditedOSCaption;

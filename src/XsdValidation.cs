@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Xml;
 using System.Xml.Schema;
-using System.Windows.Forms;
 
 namespace VCUtility
 {
