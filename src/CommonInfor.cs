@@ -40,8 +40,8 @@ namespace KeyUtilities
         {
             try
             {
-                using (ManagementObjectSearcher seacher = new ManagementObjectSearcher(new ManagementScope(), new ObjectQuery("SELECT * FROM Win32_SystemEnclosure")))
-                using (ManagementObjectCollection moc = seacher.Get())
+                using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(new ManagementScope(), new ObjectQuery("SELECT * FROM Win32_SystemEnclosure")))
+                using (ManagementObjectCollection moc = searcher.Get())
                 {
                     foreach (ManagementObject mo in moc)
                     {

@@ -451,18 +451,18 @@ namespace VCUtility
             string clicked = string.Empty;/*add for g1r-0051*/
             
             KeyUtilities.XMLWrapper vcGet = reportXML.GetChildWithTag("VC");
-            KeyUtilities.XMLWrapper itemName = new KeyUtilities.XMLWrapper();
+            KeyUtilities.XMLWrapper checkItem = new KeyUtilities.XMLWrapper();
             for (jcount = 0; jcount < vcGet.NumChildren; jcount++)
             {
-                itemName = vcGet.GetChild(jcount);
-                if (itemName.Tag.Equals("check"))
+                checkItem = vcGet.GetChild(jcount);
+                if (checkItem.Tag.Equals("check"))
                 {
                     for (icount = 0; icount < task.Length; icount++)
                     {
-                        if (itemName.GetAttrValue("Task").Equals(task[icount]))
+                        if (checkItem.GetAttrValue("Task").Equals(task[icount]))
                         {
-                            result = itemName.GetAttrValue("Result");
-                            clicked = itemName.GetAttrValue("Clicked");/*add for g1r-0051*/
+                            result = checkItem.GetAttrValue("Result");
+                            clicked = checkItem.GetAttrValue("Clicked");/*add for g1r-0051*/
                             // Only items not yet clicked with a non-zero result change the
                             // outcome.
                             if (!result.Equals("0") && clicked.Equals("0")) /*add for g1r-0051*/
@@ -574,7 +574,7 @@ namespace VCUtility
             string colorBall = string.Empty;
 
             // The help link passes the topic as Help*topic to the page's LaunchApp function.
-            string command2 = "javascript:LaunchApp('Help*"+helpTopic+"')";
+            string helpLink = "javascript:LaunchApp('Help*"+helpTopic+"')";
 
             #region "Delete last <br>"
             // Cuts one trailing "<br>" so items don't end in an extra blank line; a paragraph that
@@ -656,12 +656,12 @@ namespace VCUtility
                 // An empty or "0" result gets only the help link.
                 if (string.IsNullOrEmpty(result) || result.Equals("0"))
                 {
-                    newElement = newElement + String.Format(@"<a href=""" + "{0}" + @""">" + "{1}" + @"</a>", command2, GetCultureValueByKey("MoreInfo"));
+                    newElement = newElement + String.Format(@"<a href=""" + "{0}" + @""">" + "{1}" + @"</a>", helpLink, GetCultureValueByKey("MoreInfo"));
                 }
                 else if (result.Equals("102"))
                 {
                     newElement = newElement + String.Format(@"<div style=""float: left; text-align: left;"">");
-                    newElement = newElement + String.Format(@"<a href=""" + "{0}" + @""">" + "{1}" + @"</a>", command2, GetCultureValueByKey("MoreInfo"));
+                    newElement = newElement + String.Format(@"<a href=""" + "{0}" + @""">" + "{1}" + @"</a>", helpLink, GetCultureValueByKey("MoreInfo"));
                     newElement = newElement + String.Format(@"</div><br/>");
                     newElement = newElement + String.Format(@"<div style=""float: left; text-align: left;""" + @"id=""healthFixIssue" + "{0}" + "\">", globalCounter);
                     newElement = newElement + String.Format(@"<a href=""javascript:LaunchApp('healthClick" + "{0}" + @"', '" + "{1}*{2}" + "')\">{3}</a><br />", globalCounter, windowsCrash, GetCultureValueByKey("BackupFiles"), GetCultureValueByKey("WindowsBackupRestoreCenter"));
@@ -675,11 +675,11 @@ namespace VCUtility
                      * When user clicks the link of Windows Startup Time or Total Startup Applications (104 status), it must go to the Performance Monitor setting
                     */
                     newElement = newElement + String.Format(@"<p><a href=""javascript:LaunchApp('RecoverPerformance')"">" + "{0}" + @"</a> {1}</a><br /></p>", GetCultureValueByKey("Clickhere"), GetCultureValueByKey("toturniton"));
-                    newElement = newElement + String.Format(@"<a href=""" + "{0}" + @""">" + "{1}" + @"</a>", command2, GetCultureValueByKey("MoreInfo"));
+                    newElement = newElement + String.Format(@"<a href=""" + "{0}" + @""">" + "{1}" + @"</a>", helpLink, GetCultureValueByKey("MoreInfo"));
                 }
                 else if (result.Equals("Battery"))
                 {
-                    newElement = newElement + String.Format(@"<a href=""" + "{0}" + @""">" + "{1}" + @"</a>", command2, GetCultureValueByKey("MoreInfo"));
+                    newElement = newElement + String.Format(@"<a href=""" + "{0}" + @""">" + "{1}" + @"</a>", helpLink, GetCultureValueByKey("MoreInfo"));
                     if (!string.IsNullOrEmpty(command.Split('*')[0]))
                     {
                         newElement = newElement + String.Format(@"&nbsp;&nbsp;|&nbsp;&nbsp;" + @"<a name='healthClick" + "{0}" + @"' href=""javascript:LaunchApp('ChangeSettings', '" + "{1}" + @"')"" >" + "{2}</a>", globalCounter, command, GetCultureValueByKey("ChangSettiongs"));
@@ -695,7 +695,7 @@ namespace VCUtility
                 else
                 {
                     newElement = newElement + String.Format(@"<div style=""float: left; text-align: left;"">");
-                    newElement = newElement + String.Format(@"<a href=""" + "{0}" + @""">" + "{1}" + @"</a>", command2, GetCultureValueByKey("MoreInfo"));
+                    newElement = newElement + String.Format(@"<a href=""" + "{0}" + @""">" + "{1}" + @"</a>", helpLink, GetCultureValueByKey("MoreInfo"));
                     newElement = newElement + String.Format(@"&nbsp;&nbsp;</div>");
                     newElement = newElement + String.Format(@"<div style=""float: left; text-align: left;""" + @" id=""healthFixIssue" + "{0}" + "\">", globalCounter);
 
@@ -723,11 +723,11 @@ namespace VCUtility
             {
                 int childsNum = 0;
                 int attrNum = 0;
-                int totalCrashNum = 0;
+                int performanceNum = 0;
                 string firstBoot = string.Empty;
                 string totalapp = string.Empty;
-                string command2 = string.Empty;
-                string appCommand = string.Empty;
+                string bootHelpTopic = string.Empty;
+                string appHelpTopic = string.Empty;
 
                 KeyUtilities.XMLWrapper temp = new KeyUtilities.XMLWrapper();
                 KeyUtilities.XMLWrapper temp2 = new KeyUtilities.XMLWrapper();
@@ -737,20 +737,20 @@ namespace VCUtility
                     temp = reportXML.GetChild(childsNum);
                     if (temp.Tag.Equals("Performance"))
                     {
-                        totalCrashNum++;
+                        performanceNum++;
                         for (attrNum = 0; attrNum < temp.NumChildren; attrNum++)
                         {
                             temp2 = temp.GetChild(attrNum);
                             if (temp2.Tag.Equals("BootTime"))
                             {
                                 firstBoot = firstBoot + GetCultureValueByKey("FirstBootTime") + " = " + temp2.GetAttrValue("first") + "<BR/>" + GetCultureValueByKey("AverageMonthBootTime") + " = " + temp2.GetAttrValue("time");
-                                command2 = temp2.GetAttrValue("HelpTopic");
+                                bootHelpTopic = temp2.GetAttrValue("HelpTopic");
                             }
 
                             if (temp2.Tag.Equals("TotalStartupApp"))
                             {
                                 totalapp = totalapp + GetCultureValueByKey("TotalStartupApplications") + " = " + temp2.GetAttrValue("apps") + "<br>";
-                                appCommand = temp2.GetAttrValue("HelpTopic");
+                                appHelpTopic = temp2.GetAttrValue("HelpTopic");
                             }
 
                         }
@@ -766,11 +766,11 @@ namespace VCUtility
                 }
                 // Boot items are added only when a Performance element exists; values from several
                 // elements are joined.
-                if (totalCrashNum > 0)
+                if (performanceNum > 0)
                 {
 
-                    startupInfor = startupInfor + CreateNewElement(GetCultureValueByKey("WindowsStartupTime"), "", firstBoot + "<br>", "", command2, false);
-                    startupInfor = startupInfor + CreateNewElement(GetCultureValueByKey("TotalStartupApplications"), "", totalapp, "", appCommand, false);
+                    startupInfor = startupInfor + CreateNewElement(GetCultureValueByKey("WindowsStartupTime"), "", firstBoot + "<br>", "", bootHelpTopic, false);
+                    startupInfor = startupInfor + CreateNewElement(GetCultureValueByKey("TotalStartupApplications"), "", totalapp, "", appHelpTopic, false);
 
                     // Adds a link row that calls MoreDetails(6) in the page script.
                     startupInfor = startupInfor + @"<tr><td colspan='3' class='infoparagraphLink'><a href='javascript:MoreDetails(6)';>" + GetCultureValueByKey("GoMaintenance") + "</a></td></tr>";
@@ -790,10 +790,10 @@ namespace VCUtility
         {
             int childsNum = 0;
             int attrNum = 0;
-            int totalCrashNum = 0;
+            int performanceNum = 0;
 
             string shutDownBoot = string.Empty;
-            string command2 = string.Empty;
+            string shutdownHelpTopic = string.Empty;
 
             KeyUtilities.XMLWrapper temp = new KeyUtilities.XMLWrapper();
             KeyUtilities.XMLWrapper temp2 = new KeyUtilities.XMLWrapper();
@@ -803,26 +803,26 @@ namespace VCUtility
                 temp = reportXML.GetChild(childsNum);
                 if (temp.Tag.Equals("Performance"))
                 {
-                    totalCrashNum++;
+                    performanceNum++;
                     for (attrNum = 0; attrNum < temp.NumChildren; attrNum++)
                     {
                         temp2 = temp.GetChild(attrNum);
                         if (temp2.Tag.Equals("ShutdownTime"))
                         {
                             shutDownBoot = shutDownBoot + GetCultureValueByKey("FirstShutdownTime") + " = " + temp2.GetAttrValue("first") + "<BR/>" + GetCultureValueByKey("AverageMonthShutdownTime") + " = " + temp2.GetAttrValue("time");
-                            command2 = temp2.GetAttrValue("HelpTopic");
+                            shutdownHelpTopic = temp2.GetAttrValue("HelpTopic");
                         }
                     }
                 }
             }
-            if (totalCrashNum > 0)
+            if (performanceNum > 0)
             {
                 // Uses the StartupPerformance help topic when the shutdown element gives none.
-                if (string.IsNullOrEmpty(command2))
+                if (string.IsNullOrEmpty(shutdownHelpTopic))
                 {
-                    command2 = "StartupPerformance";
+                    shutdownHelpTopic = "StartupPerformance";
                 }
-                startupAdvanceInfor = startupAdvanceInfor + CreateNewElement(GetCultureValueByKey("WindowsShutdownTime"), "", shutDownBoot + "<br>", "", command2, false);
+                startupAdvanceInfor = startupAdvanceInfor + CreateNewElement(GetCultureValueByKey("WindowsShutdownTime"), "", shutDownBoot + "<br>", "", shutdownHelpTopic, false);
             }
 
         }
@@ -859,21 +859,21 @@ namespace VCUtility
             string batteryLink = string.Empty;
 
             // Looks under the first VC element; if there is none, reading NumChildren here fails.
-            KeyUtilities.XMLWrapper reportXML2 = reportXML.GetNthChildWithTag("VC", 0);
+            KeyUtilities.XMLWrapper vcXML = reportXML.GetNthChildWithTag("VC", 0);
             KeyUtilities.XMLWrapper temp = new KeyUtilities.XMLWrapper();
 
-            for (childsNum = 0; childsNum < reportXML2.NumChildren; childsNum++)
+            for (childsNum = 0; childsNum < vcXML.NumChildren; childsNum++)
             {
-                temp = reportXML2.GetChild(childsNum);
-                if (reportXML2.GetChild(childsNum).Tag.Equals("HardDisk"))
+                temp = vcXML.GetChild(childsNum);
+                if (vcXML.GetChild(childsNum).Tag.Equals("HardDisk"))
                 {
-                    hardDiskMessage = reportXML2.GetChild(childsNum).GetAttrValue("ID");
+                    hardDiskMessage = vcXML.GetChild(childsNum).GetAttrValue("ID");
                     // Usage must be an integer, or int.Parse throws and stops the report.
-                    iusage = int.Parse(reportXML2.GetChild(childsNum).GetAttrValue("Usage"));
+                    iusage = int.Parse(vcXML.GetChild(childsNum).GetAttrValue("Usage"));
                     hardDiskNamePath = hardDiskNamePath + hardDiskMessage + "&nbsp;&nbsp;";
                     // The last hard disk's HelpTopic is kept in a field; CreateNewElement uses it
                     // to show that item in a monospaced font.
-                    hardDiskHelpTopic = reportXML2.GetChild(childsNum).GetAttrValue("HelpTopic");
+                    hardDiskHelpTopic = vcXML.GetChild(childsNum).GetAttrValue("HelpTopic");
                     // Draws seven bars at thresholds 0, 15, ..., 90; a bar is lit when usage is
                     // above its threshold. Example: usage 40 lights the bars for 0, 15 and 30, so
                     // three of seven.
@@ -891,12 +891,12 @@ namespace VCUtility
                     hardDiskNamePath += "<br>";
                 }
 
-                if (reportXML2.GetChild(childsNum).Tag.Equals("Network"))
+                if (vcXML.GetChild(childsNum).Tag.Equals("Network"))
                 {
-                    ipInfo = reportXML2.GetChild(childsNum).GetAttrValue("IP");
-                    gwInfo = reportXML2.GetChild(childsNum).GetAttrValue("GW");
-                    pingResult = reportXML2.GetChild(childsNum).GetAttrValue("PING");
-                    networkHelpTopic = reportXML2.GetChild(childsNum).GetAttrValue("HelpTopic");
+                    ipInfo = vcXML.GetChild(childsNum).GetAttrValue("IP");
+                    gwInfo = vcXML.GetChild(childsNum).GetAttrValue("GW");
+                    pingResult = vcXML.GetChild(childsNum).GetAttrValue("PING");
+                    networkHelpTopic = vcXML.GetChild(childsNum).GetAttrValue("HelpTopic");
                     networkInfo = networkInfo + "IP:  " + ipInfo
                                    + "<br>Gateway:  " + gwInfo
                                    + "<br>"
@@ -1091,33 +1091,33 @@ namespace VCUtility
 
         private void GetPerformance()
         {
-            int charsNum = 0;
+            int childsNum = 0;
             int attrNum = 0;
-            string Average = string.Empty;
-            string thismonth = string.Empty;
+            string lastMonthUsage = string.Empty;
+            string thisMonthUsage = string.Empty;
             string busy = string.Empty;
-            string task2 = string.Empty;
+            string taskName = string.Empty;
             string mostFre = string.Empty;
             string mostBusy = string.Empty;
-            string crash = string.Empty;
-            string crash2 = string.Empty;
+            string appCrash = string.Empty;
+            string winCrash = string.Empty;
             // Each help topic starts as MainMenu, and falls back to UsagePerformance when a
             // matching element has no HelpTopic.
-            string command = "MainMenu";
-            string command2 = "MainMenu";
-            string command3 = "MainMenu";
-            string command4 = "MainMenu";
-            string command5 = "MainMenu";
-            string command6 = "MainMenu";
+            string usageHelpTopic = "MainMenu";
+            string winCrashHelpTopic = "MainMenu";
+            string mostFreHelpTopic = "MainMenu";
+            string busyHelpTopic = "MainMenu";
+            string appCrashHelpTopic = "MainMenu";
+            string mostBusyHelpTopic = "MainMenu";
 
-            float numcrash1 = 0;
-            float numcrash2 = 0;
+            float appCrashNum = 0;
+            float winCrashNum = 0;
             KeyUtilities.XMLWrapper temp = new KeyUtilities.XMLWrapper();
             KeyUtilities.XMLWrapper temp2 = new KeyUtilities.XMLWrapper();
 
-            for (charsNum = 0; charsNum < reportXML.NumChildren; charsNum++)
+            for (childsNum = 0; childsNum < reportXML.NumChildren; childsNum++)
             {
-                temp = reportXML.GetChild(charsNum);
+                temp = reportXML.GetChild(childsNum);
                 if (temp.Tag.Equals("Performance"))
                 {
                     for (attrNum = 0; attrNum < temp.NumChildren; attrNum++)
@@ -1126,181 +1126,180 @@ namespace VCUtility
                         //Usage
                         if (temp2.Tag.Equals("check"))
                         {
-                            Average = temp2.GetAttrValue("Result1");
-                            thismonth = temp2.GetAttrValue("Result2");
-                            task2 = temp2.GetAttrValue("Task");
-                            command = temp2.GetAttrValue("HelpTopic");
-                            if( string.IsNullOrEmpty(command) )
+                            lastMonthUsage = temp2.GetAttrValue("Result1");
+                            thisMonthUsage = temp2.GetAttrValue("Result2");
+                            taskName = temp2.GetAttrValue("Task");
+                            usageHelpTopic = temp2.GetAttrValue("HelpTopic");
+                            if( string.IsNullOrEmpty(usageHelpTopic) )
                             {
-                                command = "UsagePerformance";
+                                usageHelpTopic = "UsagePerformance";
                             }
                             // Each usage check adds its own item right away, so usage items come
                             // before the lists built after the loop.
-                            performance = performance + CreateNewElement(task2, "", GetCultureValueByKey("LastMonthUsage") + " = " + Average + "<br>" + GetCultureValueByKey("ThisMonthUsage") + " = " + thismonth, "", command, false);
+                            performance = performance + CreateNewElement(taskName, "", GetCultureValueByKey("LastMonthUsage") + " = " + lastMonthUsage + "<br>" + GetCultureValueByKey("ThisMonthUsage") + " = " + thisMonthUsage, "", usageHelpTopic, false);
                         }
                         if (temp2.Tag.Equals("busyproc"))
                         {
                             busy = busy + temp2.GetAttrValue("Name") + "<br>";
-                            command4 = temp2.GetAttrValue("HelpTopic");
-                            if (string.IsNullOrEmpty(command4))
+                            busyHelpTopic = temp2.GetAttrValue("HelpTopic");
+                            if (string.IsNullOrEmpty(busyHelpTopic))
                             {
-                                command4 = "UsagePerformance";
+                                busyHelpTopic = "UsagePerformance";
                             }
                         }
                         if (temp2.Tag.Equals("mostInv"))
                         {
                             mostFre = mostFre + temp2.GetAttrValue("Name") + "<br>";
-                            command3 = temp2.GetAttrValue("HelpTopic");
-                            if (string.IsNullOrEmpty(command3))
+                            mostFreHelpTopic = temp2.GetAttrValue("HelpTopic");
+                            if (string.IsNullOrEmpty(mostFreHelpTopic))
                             {
-                                command3 = "UsagePerformance";
+                                mostFreHelpTopic = "UsagePerformance";
                             }
                         }
                         if (temp2.Tag.Equals("mostBusyBack"))
                         {
                             mostBusy = mostBusy + temp2.GetAttrValue("Name") + "<br>";
-                            command6 = temp2.GetAttrValue("HelpTopic");
-                            if (string.IsNullOrEmpty(command6))
+                            mostBusyHelpTopic = temp2.GetAttrValue("HelpTopic");
+                            if (string.IsNullOrEmpty(mostBusyHelpTopic))
                             {
-                                command6 = "UsagePerformance";
+                                mostBusyHelpTopic = "UsagePerformance";
                             }
                         }
                         if (temp2.Tag.Equals("TotalCrashApp"))
                         {
-                            crash = crash + GetCultureValueByKey("Totalapplicationfailureslastmonth") + " = " + temp2.GetAttrValue("crashNow") +"<br>"+ GetCultureValueByKey("Totalapplicationfailurestwomonthsago") + " = " + temp2.GetAttrValue("crashBefore");
+                            appCrash = appCrash + GetCultureValueByKey("Totalapplicationfailureslastmonth") + " = " + temp2.GetAttrValue("crashNow") +"<br>"+ GetCultureValueByKey("Totalapplicationfailurestwomonthsago") + " = " + temp2.GetAttrValue("crashBefore");
                             // crashNow must parse as a number, or float.Parse throws and stops the
                             // report; values from several elements add up.
-                            numcrash1 += float.Parse(temp2.GetAttrValue("crashNow"));
-                            command5 = temp2.GetAttrValue("HelpTopic");
-                            if (string.IsNullOrEmpty(command5))
+                            appCrashNum += float.Parse(temp2.GetAttrValue("crashNow"));
+                            appCrashHelpTopic = temp2.GetAttrValue("HelpTopic");
+                            if (string.IsNullOrEmpty(appCrashHelpTopic))
                             {
-                                command5 = "UsagePerformance";
+                                appCrashHelpTopic = "UsagePerformance";
                             }
                         }
                         if (temp2.Tag.Equals("TotalWindowCrash"))
                         {
-                            crash2 = crash2 + GetCultureValueByKey("TotalWindowsfailureslastmonth") + " = " + temp2.GetAttrValue("crashNow") + "<br>";
-                            numcrash2 += float.Parse(temp2.GetAttrValue("crashNow"));
-                            command2 = temp2.GetAttrValue("HelpTopic");
-                            if (string.IsNullOrEmpty(command2))
+                            winCrash = winCrash + GetCultureValueByKey("TotalWindowsfailureslastmonth") + " = " + temp2.GetAttrValue("crashNow") + "<br>";
+                            winCrashNum += float.Parse(temp2.GetAttrValue("crashNow"));
+                            winCrashHelpTopic = temp2.GetAttrValue("HelpTopic");
+                            if (string.IsNullOrEmpty(winCrashHelpTopic))
                             {
-                                command2 = "UsagePerformance";
+                                winCrashHelpTopic = "UsagePerformance";
                             }
                         }
                     }
                 }
             }
-            performance = performance + CreateNewElement(GetCultureValueByKey("MostFrequentlyUsedApplications"), "", mostFre, "", command3, false);
-            performance = performance + CreateNewElement(GetCultureValueByKey("MostCPUIntensivePrograms"), "", busy, "", command4, false);
+            performance = performance + CreateNewElement(GetCultureValueByKey("MostFrequentlyUsedApplications"), "", mostFre, "", mostFreHelpTopic, false);
+            performance = performance + CreateNewElement(GetCultureValueByKey("MostCPUIntensivePrograms"), "", busy, "", busyHelpTopic, false);
             // The background-programs item appears only in the VOA region.
             if (currentregion.Equals("VOA"))
             {
-                performance = performance + CreateNewElement(GetCultureValueByKey("MostIntensiveBackgroundPrograms"), "", mostBusy, "", command6, false);
+                performance = performance + CreateNewElement(GetCultureValueByKey("MostIntensiveBackgroundPrograms"), "", mostBusy, "", mostBusyHelpTopic, false);
             }
 
             // Two or more failures last month add a link to Windows problem reports, and only in
             // the in-app report. Example: crashNow of 1 shows no link, 2 does.
-            if (numcrash1 < 2.0)
+            if (appCrashNum < 2.0)
             {
-                performance = performance + CreateNewElement(GetCultureValueByKey("AppFail"), "", crash, "", command5, false);
+                performance = performance + CreateNewElement(GetCultureValueByKey("AppFail"), "", appCrash, "", appCrashHelpTopic, false);
             }
             else
             {
                 if (!bExportFlg)
                 {
-                    performance = performance + CreateNewElement(GetCultureValueByKey("AppFail"), "", (crash + @"<br><a href=""javascript:LaunchApp('" + windowsCrash + @"')"">" + GetCultureValueByKey("MicrosoftProblemandSolutions") + "</a>"), "", command5, false);
+                    performance = performance + CreateNewElement(GetCultureValueByKey("AppFail"), "", (appCrash + @"<br><a href=""javascript:LaunchApp('" + windowsCrash + @"')"">" + GetCultureValueByKey("MicrosoftProblemandSolutions") + "</a>"), "", appCrashHelpTopic, false);
                 }
                 else
                 {
-                    performance = performance + CreateNewElement(GetCultureValueByKey("AppFail"), "", crash, "", command5, false);
+                    performance = performance + CreateNewElement(GetCultureValueByKey("AppFail"), "", appCrash, "", appCrashHelpTopic, false);
                 }
             }
 
-            if (numcrash2 < 2.0)
+            if (winCrashNum < 2.0)
             {
-                performance = performance + CreateNewElement(GetCultureValueByKey("WinFail"), "", crash2, "", command2, false);
+                performance = performance + CreateNewElement(GetCultureValueByKey("WinFail"), "", winCrash, "", winCrashHelpTopic, false);
             }
             else
             {
 
                 if (!bExportFlg)
                 {
-                    performance = performance + CreateNewElement(GetCultureValueByKey("WinFail"), "", (crash2 + @"<a href=""javascript:LaunchApp('" + windowsCrash + @"')"">" + GetCultureValueByKey("MicrosoftProblemandSolutions") + "</a>"), "", command2, false);
+                    performance = performance + CreateNewElement(GetCultureValueByKey("WinFail"), "", (winCrash + @"<a href=""javascript:LaunchApp('" + windowsCrash + @"')"">" + GetCultureValueByKey("MicrosoftProblemandSolutions") + "</a>"), "", winCrashHelpTopic, false);
                 }
                 else
                 {
-                    performance = performance + CreateNewElement(GetCultureValueByKey("WinFail"), "", crash2, "", command2, false);
+                    performance = performance + CreateNewElement(GetCultureValueByKey("WinFail"), "", winCrash, "", winCrashHelpTopic, false);
                 }
             }
         }
 
         private string ShowReport(string[] task, bool suppressRed)
         {
-            int iResult = 0;
-            string whatsNew = string.Empty;
-            string input2 = string.Empty;
-            string input3 = string.Empty;
-            string input4 = string.Empty;
+            int childsNum = 0;
+            string reportItems = string.Empty;
+            string taskName = string.Empty;
+            string result = string.Empty;
+            string description = string.Empty;
             string command = string.Empty;
-            string beColor = string.Empty;
-            string command2 = string.Empty;
+            string helpTopic = string.Empty;
 
             KeyUtilities.XMLWrapper vcGet = reportXML.GetNthChildWithTag("VC", 0);
-            KeyUtilities.XMLWrapper itemName = new KeyUtilities.XMLWrapper();
-            whatsNew = "";
-            for (iResult = 0; iResult < vcGet.NumChildren; iResult++)
+            KeyUtilities.XMLWrapper checkItem = new KeyUtilities.XMLWrapper();
+            reportItems = "";
+            for (childsNum = 0; childsNum < vcGet.NumChildren; childsNum++)
             {
-                itemName = vcGet.GetChild(iResult);
-                if (itemName.Tag.Equals("check"))
+                checkItem = vcGet.GetChild(childsNum);
+                if (checkItem.Tag.Equals("check"))
                 {
                     // Items are matched by Task against the localized names from LoadSystemCare,
                     // so the scan must write Task in the same language as the culture file.
                     for (int icount = 0; icount < task.Length; icount++)
                     {
-                        if (itemName.GetAttrValue("Task").Equals(task[icount]))
+                        if (checkItem.GetAttrValue("Task").Equals(task[icount]))
                         {
-                            input2 = itemName.GetAttrValue("Task");
-                            input3 = itemName.GetAttrValue("Result");
-                            input4 = itemName.GetAttrValue("Description");
-                            string input5 = itemName.GetAttrValue("Clicked");
-                            command = itemName.GetAttrValue("Link") + "*" + itemName.GetAttrValue("Arg") + "*" + input2;
+                            taskName = checkItem.GetAttrValue("Task");
+                            result = checkItem.GetAttrValue("Result");
+                            description = checkItem.GetAttrValue("Description");
+                            string clicked = checkItem.GetAttrValue("Clicked");
+                            command = checkItem.GetAttrValue("Link") + "*" + checkItem.GetAttrValue("Arg") + "*" + taskName;
                             // Spaces become %20 so the command survives as one argument inside the
                             // JavaScript LaunchApp call.
                             command = command.Replace(" ", "%20");
-                            beColor = itemName.GetAttrValue("HelpTopic");
+                            helpTopic = checkItem.GetAttrValue("HelpTopic");
                             #region "For Clicked result"
                             // Any Clicked value other than "0" shows the item as green with the
                             // reviewed text, whatever result was recorded.
-                            if (!input5.Equals("0"))
+                            if (!clicked.Equals("0"))
                             {
-                                input3 = "0";
-                                input4 = GetCultureValueByKey("itemReviewed");
+                                result = "0";
+                                description = GetCultureValueByKey("itemReviewed");
                             }
-                            whatsNew = whatsNew + CreateNewElement(input2, input3, input4, command, beColor, suppressRed);
+                            reportItems = reportItems + CreateNewElement(taskName, result, description, command, helpTopic, suppressRed);
                             #endregion
                         }
                     }
                 }
             }
-            return whatsNew;
+            return reportItems;
         }
 
         private string GetVHDInfo()
         {
-            int important = 0;
+            int childsNum = 0;
             int icount = 0;
-            int MAXnum = 0;
+            int vhdItemNum = 0;
             string VHDTaskResult = string.Empty;
             KeyUtilities.XMLWrapper temp = new KeyUtilities.XMLWrapper();
             KeyUtilities.XMLWrapper temp2 = new KeyUtilities.XMLWrapper();
-            for (important = 0; important < reportXML.NumChildren; important++)
+            for (childsNum = 0; childsNum < reportXML.NumChildren; childsNum++)
             {
-                temp = reportXML.GetChild(important);
+                temp = reportXML.GetChild(childsNum);
                 if (temp.Tag.Equals("VHD"))
                 {
                     for (icount = 0; icount < temp.NumChildren; icount++)
                     {
-                        MAXnum++;
+                        vhdItemNum++;
                         temp2 = temp.GetChild(icount);
                         string imgPath = string.Empty;
                         string resultInfo = string.Empty;
@@ -1323,7 +1322,7 @@ namespace VCUtility
             }
             // The hardware-diagnostics item is added only if at least one VHD child exists;
             // otherwise nothing is appended.
-            if (MAXnum > 0)
+            if (vhdItemNum > 0)
             {
                 // The result "VHD" gives the item no status ball, a paragraph spanning three
                 // columns and no action links.
@@ -1414,7 +1413,7 @@ namespace VCUtility
         //*/
         private void ReplaceTemplate(bool bUsingVCTemp)
         {
-            string esupport2 = string.Empty;
+            string esupportButton = string.Empty;
             string reportfilename = string.Empty;
             string legendNoattention = string.Empty;
 
@@ -1560,26 +1559,26 @@ namespace VCUtility
             {
                 if (currentregion.Equals("VOA"))
                 {
-                    esupport2 = @"<div id=""esupportdiv"" z-index:1000><a href=""javascript:eSupportLink();""><img onmouseout=""javascript:this.src='images/esupport.png'""onmouseover=""javascript:this.src='images/esupport_over.png'""src=""images/esupport.png""/></a></div>";
+                    esupportButton = @"<div id=""esupportdiv"" z-index:1000><a href=""javascript:eSupportLink();""><img onmouseout=""javascript:this.src='images/esupport.png'""onmouseover=""javascript:this.src='images/esupport_over.png'""src=""images/esupport.png""/></a></div>";
                     
 
                 }
             }
             // Both esupport placeholders get markup only for the in-app report in the VOA region;
             // otherwise both become empty.
-            htmlText.Replace("$esupport$", esupport2);
+            htmlText.Replace("$esupport$", esupportButton);
             if (!bExportFlg)
             {
                 if (currentregion.Equals("VOA"))
                 {
                     // The same button again under a second div id, for the second placeholder in
                     // the template.
-                    esupport2 = @"<div id=""esupportdiv2"" z-index:1000><a href=""javascript:eSupportLink();""><img onmouseout=""javascript:this.src='images/esupport.png'""onmouseover=""javascript:this.src='images/esupport_over.png'""src=""images/esupport.png""/></a></div>";
+                    esupportButton = @"<div id=""esupportdiv2"" z-index:1000><a href=""javascript:eSupportLink();""><img onmouseout=""javascript:this.src='images/esupport.png'""onmouseover=""javascript:this.src='images/esupport_over.png'""src=""images/esupport.png""/></a></div>";
                     
 
                 }
             }
-            htmlText.Replace("$esupport2$", esupport2);
+            htmlText.Replace("$esupport2$", esupportButton);
 
             #endregion
 
@@ -1624,7 +1623,7 @@ namespace VCUtility
         {
             bool isEnough = true;
 
-            UInt64 freeBytesAvailableToCalleer, totalBytes, freeBytesAvailable;
+            UInt64 freeBytesAvailableToCaller, totalBytes, freeBytesAvailable;
 
             // The drive root is taken from the text before the first colon, so generationHTMLPath
             // must be an absolute path with a drive letter.
@@ -1634,7 +1633,7 @@ namespace VCUtility
 
             // The return value is not checked; if the call fails, the out values are what the
             // check below compares.
-            GetDiskFreeSpaceEx(driveStr, out freeBytesAvailableToCalleer, out totalBytes, out freeBytesAvailable);
+            GetDiskFreeSpaceEx(driveStr, out freeBytesAvailableToCaller, out totalBytes, out freeBytesAvailable);
 
             foreach (FileInfo file in files)
             {
@@ -1647,7 +1646,7 @@ namespace VCUtility
             // enough, though the sizes are still added.
             if (bExportFlg)
             {
-                if (freeBytesAvailableToCalleer < requirementSize)
+                if (freeBytesAvailableToCaller < requirementSize)
                     isEnough = false;
             }
 
@@ -1672,8 +1671,8 @@ namespace VCUtility
                 return retBool;
             }
             UInt64 requirementSize = 0;
-            int diskCapacity = 0;
-            string DiskCapacity2 = string.Empty;
+            int requiredKBytes = 0;
+            string spaceMessage = string.Empty;
             VCCommonFunc commonFunc = VCCommonFunc.Instance;
 
             // The template has to be appended before ReplaceTemplate runs, since every placeholder
@@ -1690,9 +1689,9 @@ namespace VCUtility
             {
                 // Shows the shortfall in KB rounded down plus 3. Example: a requirementSize of
                 // 10,240 bytes gives 10 + 3 = 13KB.
-                diskCapacity = Convert.ToInt32((requirementSize) / 1024) + 3;
-                DiskCapacity2 = string.Format(commonFunc.ReadResourceValue("PELVOVANResource", "InSufficientSpace"), diskCapacity.ToString() + "KB");
-                MessageBox.Show(DiskCapacity2);
+                requiredKBytes = Convert.ToInt32((requirementSize) / 1024) + 3;
+                spaceMessage = string.Format(commonFunc.ReadResourceValue("PELVOVANResource", "InSufficientSpace"), requiredKBytes.ToString() + "KB");
+                MessageBox.Show(spaceMessage);
                 return retBool;
             }
             try
@@ -1735,14 +1734,14 @@ namespace VCUtility
 
             try
             {
-                XmlDocument findConNode = new XmlDocument();
+                XmlDocument indexDocument = new XmlDocument();
                 if (!string.IsNullOrEmpty(xmlFileName))
                 {
                     xmlOCC.LoadXmlFile(xmlFileName);
-                    findConNode.Load(xmlFileName);
+                    indexDocument.Load(xmlFileName);
                 }
 
-                XmlNode rootNode = findConNode.DocumentElement;
+                XmlNode rootNode = indexDocument.DocumentElement;
                 int iNumNode = rootNode.ChildNodes.Count;
 
                 int iDelNum = 0;
@@ -1782,12 +1781,12 @@ namespace VCUtility
                 }
 
                 // The newest report goes first with ID 1, which the shift above left free.
-                KeyUtilities.XMLWrapper major = xmlOCC.NewChildToFirst("report", string.Empty);
-                major.AddAttribute("ID", "1");
-                major.NewChild("version", version);
-                major.NewChild("file_name", nodeFileName);
-                major.NewChild("language", language);
-                major.NewChild("date", date);
+                KeyUtilities.XMLWrapper newReport = xmlOCC.NewChildToFirst("report", string.Empty);
+                newReport.AddAttribute("ID", "1");
+                newReport.NewChild("version", version);
+                newReport.NewChild("file_name", nodeFileName);
+                newReport.NewChild("language", language);
+                newReport.NewChild("date", date);
 
                 xmlOCC.SaveXmlForUpdate(xmlFileName);
 

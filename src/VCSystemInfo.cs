@@ -59,7 +59,7 @@ namespace VCUtility
         private const string SIWMI_BI_SERIALNUMBER = "SerialNumber";
         private const string SIWMI_BI_SMBIOSBIOSVERSION = "SMBIOSBIOSVersion";
         private const string SIWMI_OS_VERSION = "Version";
-        private const string SIWMI_OS = "Caption";
+        private const string SIWMI_OS_CAPTION = "Caption";
         private const string SIWMI_OS_CSDVERSION = "CSDVersion";
         private const string SIWMI_OS_SERIALNUMBER = "SerialNumber";
         private const string SIWMI_OS_MSSMBIOS = "MSSMBios_RawSMBiosTables";
@@ -93,7 +93,7 @@ namespace VCUtility
         /// </summary>
         ManagementScope scope;
         ObjectQuery query;
-        ManagementObjectSearcher seacher;
+        ManagementObjectSearcher searcher;
         ManagementObjectCollection moc;
 
         /// <summary>
@@ -106,7 +106,7 @@ namespace VCUtility
         #region "Imports"
 
         [DllImport("kernel32.dll", EntryPoint = "GetPhysicallyInstalledSystemMemory")]
-        static private extern bool GetPhysicallyInstalledSystemMemory(ref ulong hModule);
+        static private extern bool GetPhysicallyInstalledSystemMemory(ref ulong totalMemoryInKilobytes);
 
         // GetVersionEx API function:
         [DllImport("kernel32.dll", EntryPoint = "GetVersionEx", CharSet = CharSet.Auto)]
@@ -207,19 +207,19 @@ namespace VCUtility
                 {
                     moc.Dispose();
                 }
-                if (seacher != null)
+                if (searcher != null)
                 {
-                    seacher.Dispose();
+                    searcher.Dispose();
                 }
                 scope = new ManagementScope();
 
                 query = new ObjectQuery(strQuery);
 
                 // And create the catalog WMI search interface.
-                seacher = new ManagementObjectSearcher(scope, query);
+                searcher = new ManagementObjectSearcher(scope, query);
 
                 // Return the matching entries.
-                moc = seacher.Get();
+                moc = searcher.Get();
 
                 if (moc != null)
                 {
@@ -443,7 +443,7 @@ namespace VCUtility
 
         }
 
-        private void GetCachMemory()
+        private void GetCacheMemory()
         {
             UInt64 nL4Size = 0;
             UInt64 nL5Size = 0;
@@ -611,9 +611,9 @@ namespace VCUtility
                         // Get OS Caption string
                         try
                         {
-                            if (mo.Properties[SIWMI_OS].Value != null)
+                            if (mo.Properties[SIWMI_OS_CAPTION].Value != null)
                             {
-                                strOSCaption = mo.Properties[SIWMI_OS].Value.ToString();
+                                strOSCaption = mo.Properties[SIWMI_OS_CAPTION].Value.ToString();
                             }
                         }
                         catch (Exception)
@@ -733,7 +733,7 @@ namespace VCUtility
 
                     GetProcessorInfo();
                     GetSystemMemory();
-                    GetCachMemory();
+                    GetCacheMemory();
                     GetComputerSystemInfo();
                     this.AddProductValue("serviceTag", serviceTag);
                     GetBIOSInfo();
