@@ -326,9 +326,7 @@ namespace VCUtility
 
         private string EditOSCaptionForMCE(string strOSCaption, string strOSSPVer)
         {
-            string strEditedOSCaption = string.Empty;
-            strEditedOSCaption += IDS_OS_CAPTION_MCE + " " + strOSSPVer;
-            return strEditedOSCaption;
+            return IDS_OS_CAPTION_MCE + " " + strOSSPVer;
         }
 
         private void GetProcessorInfo()

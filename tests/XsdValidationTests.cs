@@ -1,5 +1,4 @@
 using System.IO;
-using VCUtility;
 using Xunit;
 
 namespace VCUtility.Tests

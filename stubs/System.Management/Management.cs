@@ -2,7 +2,6 @@
 // calls. It answers "SELECT * FROM class [WHERE property = value]" from this machine's /proc, /sys
 // and /etc files, and gives null for what the machine doesn't have, as WMI does.
 
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
