@@ -93,19 +93,19 @@ namespace VCUtility
         /// <summary>
         /// Seurity item result color (Normal, Warning or Error)
         /// </summary>
-        private string securitycolor = "red";
+        private string securitycolor = ERR_COLOR;
         /// <summary>
         /// Settings item result color (Normal, Warning or Error)
         /// </summary>
-        private string settingscolor = "red";
+        private string settingscolor = ERR_COLOR;
         /// <summary>
         /// Update item result color (Normal, Warning or Error)
         /// </summary>
-        private string updatescolor = "red";
+        private string updatescolor = ERR_COLOR;
         /// <summary>
         /// Maintenance item result color (Normal, Warning or Error)
         /// </summary>
-        private string maintenancecolor = "red";
+        private string maintenancecolor = ERR_COLOR;
         /// <summary>
         /// CSS font size - 9pt
         /// </summary>
@@ -1615,7 +1615,7 @@ namespace VCUtility
             {
                 // Copies by name from the relative html\images folder, so the working directory
                 // must be the tool's folder, as for IMAGES_PATH.
-                File.Copy(@"html\images\" + file.Name, imagesPath + @"\" + file.Name);
+                File.Copy(IMAGES_PATH + @"\" + file.Name, imagesPath + @"\" + file.Name);
             }
         }
 
